@@ -1,0 +1,8 @@
+namespace Jet.Entities
+{
+    class Information
+    {
+        public string message { get; set; }
+
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Jet.Entities
+{
+    class Summary
+    {
+        public DateTime date { get; set; }
+        public string message { get; set; }
+    }
+}
