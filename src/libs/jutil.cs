@@ -197,6 +197,7 @@ namespace Jet
                 }
 
                 msg = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + msg;
+                Trace.WriteLine(msg);
 
             }
             catch (Exception)

@@ -11,7 +11,7 @@ namespace Jet.StoreDataEntityies
     }
 
     [DataContract()]
-    internal class SDInformation
+    public class SDInformation
     {
         [DataMember] public string Title = "";
         [DataMember] public string Body = "";
@@ -20,7 +20,7 @@ namespace Jet.StoreDataEntityies
     }
 
     [DataContract()]
-    internal class SDUpdate
+    public class SDUpdate
     {
         [DataMember] public string Version = "";
         [DataMember] public string BeforeVersion = "";
@@ -31,7 +31,7 @@ namespace Jet.StoreDataEntityies
     }
 
     [DataContract()]
-    internal class SDCustomer
+    public class SDCustomer
     {
         /// <summary>
         /// OSユーザー名
@@ -87,7 +87,7 @@ namespace Jet.StoreDataEntityies
     }
 
     [DataContract()]
-    internal class SDAgent
+    public class SDAgent
     {
         [DataMember] public string Code = "";
         [DataMember] public string Name = "";
@@ -97,7 +97,7 @@ namespace Jet.StoreDataEntityies
     }
 
     [DataContract()]
-    internal class SDLicense
+    public class SDLicense
     {
         [DataMember] public string LoginId = "";
         [DataMember] public string Code = "";

@@ -1,0 +1,36 @@
+namespace Jet.Pages {
+	using System.Windows.Controls;
+
+	public partial class P2 : UserControl {
+		public P2() {
+			InitializeComponent();
+		}
+
+		public string title {
+			get {
+				return _title.Text;
+			}
+			set {
+				_title.Text = value;
+			}
+		}
+
+		public string text {
+			get {
+				return _text.Text;
+			}
+			set {
+				_text.Text = value;
+			}
+		}
+
+		public string separator {
+			get {
+				return _separator.Text;
+			}
+			set {
+				_separator.Text = value;
+			}
+		}
+	}
+}
