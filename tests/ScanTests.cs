@@ -15,6 +15,7 @@ namespace Jet.Tests
         {
             public readonly List<string> Events = new List<string>();
             private void Add(string e) { lock (Events) { Events.Add(e); } }
+            public bool Heard(string e) { lock (Events) { return Events.Contains(e); } }
             public void onStarted(JTask task, JTask.FinishedStatus status, string message = null) { Add("started"); }
             public void onProcessing(JTask task, JTask.FinishedStatus status, string message = null) { Add("processing"); }
             public void onFinished(JTask task, JTask.FinishedStatus status, string message = null) { Add("finished:" + message); }
@@ -79,8 +80,8 @@ namespace Jet.Tests
             Thread.Sleep(500);
             Assert.Equal(0, task.Completed());
             Assert.True(File.Exists(files[0]));
-            Assert.Contains("pause", listener.Events);
-            Assert.Contains("pausing", listener.Events);
+            Assert.True(listener.Heard("pause"));
+            Assert.True(listener.Heard("pausing"));
 
             task.SetPause(false);
             Assert.True(thread.Join(10000));
