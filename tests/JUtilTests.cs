@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using Jet.Properties;
 using Jet.StoreDataEntityies;
 using Xunit;
@@ -70,6 +72,24 @@ namespace Jet.Tests
             if (JUtil.IsOnLine())
             {
                 Assert.Equal("最終スキャンは12月01日09時30分に行いました。", JUtil.GetMainMessage());
+            }
+        }
+
+        [Fact]
+        public void DebugWritesToTheTraceListeners()
+        {
+            var writer = new StringWriter();
+            var listener = new TextWriterTraceListener(writer);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                JUtil.debug("デバッグ出力");
+                listener.Flush();
+                Assert.Contains("デバッグ出力", writer.ToString());
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
             }
         }
     }

@@ -43,7 +43,17 @@ namespace Jet
                 new Model.InformationModel().LoadApi(false);
                 if (StoreDataManager.Instance().ScanSettings.AutoUpdate == 1)
                 {
-                    window.Dispatcher.BeginInvoke(new Action(() => window.backgroundUpdate()));
+                    window.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        try
+                        {
+                            window.backgroundUpdate();
+                        }
+                        catch (Exception ex)
+                        {
+                            JUtil.ErrorReport("E0UPD0BGD1", ex, JConst.ErrorLevel.NOTICE);
+                        }
+                    }));
                 }
             });
             task.Start();

@@ -8,9 +8,6 @@ namespace Jet.Pages
 {
     public partial class SettingPage : Page, JPageListener
     {
-        // ProcessMenues のビット（1 一時ファイル, 2 キャッシュ, 4 履歴）
-        private const long MENU_ALL = 1 | 2 | 4;
-
         public SettingPage()
         {
             InitializeComponent();
@@ -43,13 +40,13 @@ namespace Jet.Pages
         public void OnResume()
         {
             var storeManager = StoreDataManager.Instance();
-            var settings = storeManager.ScanSettings ?? new SDScanSettings();
+            var settings = storeManager.ScanSettings;
 
-            cmbSchedule.SelectedIndex = Math.Min(Math.Max(settings.Schedule, 0), 3);
-            cmbDay.SelectedIndex = Math.Min(Math.Max(settings.ScheduleDay, 1), 31) - 1;
-            cmbWeekDay.SelectedIndex = Math.Min(Math.Max(settings.ScheduleWeekDay, 0), 6);
-            cmbHour.SelectedIndex = Math.Min(Math.Max(settings.ScheduleHour, 0), 23);
-            cmbMinute.SelectedIndex = Math.Min(Math.Max(settings.ScheduleMinute, 0), 59);
+            cmbSchedule.SelectedIndex = settings.Schedule;
+            cmbDay.SelectedIndex = settings.ScheduleDay - 1;
+            cmbWeekDay.SelectedIndex = settings.ScheduleWeekDay;
+            cmbHour.SelectedIndex = settings.ScheduleHour;
+            cmbMinute.SelectedIndex = settings.ScheduleMinute;
             chkAutoUpdate.IsChecked = (settings.AutoUpdate == 1);
             chkTempFiles.IsChecked = (settings.ProcessMenues & 1) != 0;
             chkInternetCache.IsChecked = (settings.ProcessMenues & 2) != 0;
@@ -58,35 +55,23 @@ namespace Jet.Pages
             ShowNextScan(settings.Schedule, storeManager.NextScanYMD);
         }
 
-        private void cmbSchedule_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            // スケジュールに関係する項目だけ入力可能にする
-            int schedule = cmbSchedule.SelectedIndex;
-            cmbDay.IsEnabled = (schedule == 1);
-            cmbWeekDay.IsEnabled = (schedule == 2);
-            cmbHour.IsEnabled = (schedule > 0);
-            cmbMinute.IsEnabled = (schedule > 0);
-        }
-
         private void btnSave_Click(object sender, RoutedEventArgs ev)
         {
             try
             {
                 var storeManager = StoreDataManager.Instance();
-                var old = storeManager.ScanSettings ?? new SDScanSettings();
-
-                // 画面にないビットは元の値を引き継ぐ
-                long menues = old.ProcessMenues & ~MENU_ALL;
+                // スキャン対象 (1 一時ファイル, 2 インターネットキャッシュ, 4 最近使ったファイルの履歴)
+                long menues = 0;
                 if (chkTempFiles.IsChecked == true) { menues |= 1; }
                 if (chkInternetCache.IsChecked == true) { menues |= 2; }
                 if (chkRecentFiles.IsChecked == true) { menues |= 4; }
 
                 var settings = new SDScanSettings();
-                settings.Schedule = Math.Max(cmbSchedule.SelectedIndex, 0);
-                settings.ScheduleDay = Math.Max(cmbDay.SelectedIndex, 0) + 1;
-                settings.ScheduleWeekDay = Math.Max(cmbWeekDay.SelectedIndex, 0);
-                settings.ScheduleHour = Math.Max(cmbHour.SelectedIndex, 0);
-                settings.ScheduleMinute = Math.Max(cmbMinute.SelectedIndex, 0);
+                settings.Schedule = cmbSchedule.SelectedIndex;
+                settings.ScheduleDay = cmbDay.SelectedIndex + 1;
+                settings.ScheduleWeekDay = cmbWeekDay.SelectedIndex;
+                settings.ScheduleHour = cmbHour.SelectedIndex;
+                settings.ScheduleMinute = cmbMinute.SelectedIndex;
                 settings.AutoUpdate = (chkAutoUpdate.IsChecked == true) ? 1 : 0;
                 settings.ProcessMenues = menues;
 

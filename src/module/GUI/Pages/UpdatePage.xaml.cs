@@ -34,7 +34,7 @@ namespace Jet.Pages
         private void ShowVersions()
         {
             var info = StoreDataManager.Instance().UpdateInfo;
-            string version = (info == null) ? "" : info.Version;
+            string version = info.Version;
             bool offered = !String.IsNullOrEmpty(version) && version != JUtil.getAppVersion();
 
             currentVersion.text = JUtil.getAppVersion();
