@@ -88,7 +88,7 @@ namespace Jet.Stubs
                     var info = File.Exists(infoFile) ? File.ReadAllText(infoFile).Trim() : "";
                     return (200, Ok + ",\"informations\":" + (info == "" ? "[]" : info) + "}");
                 case "update":
-                    var msi = Installers().FirstOrDefault();
+                    var msi = Installers().OrderByDescending(p => Version.TryParse(VersionOf(p), out var v) ? v : new Version()).FirstOrDefault();
                     if (msi == null) return (200, Ok + "}");
                     var md5 = string.Concat(MD5.Create().ComputeHash(File.ReadAllBytes(msi)).Select(b => b.ToString("x2")));
                     return (200, Ok + ",\"update\":{\"Version\":" + Q(VersionOf(msi)) + ",\"BeforeVersion\":" + Q(F("version"))
