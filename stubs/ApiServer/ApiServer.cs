@@ -88,7 +88,7 @@ namespace Jet.Stubs
                     var info = File.Exists(infoFile) ? File.ReadAllText(infoFile).Trim() : "";
                     return (200, Ok + ",\"informations\":" + (info == "" ? "[]" : info) + "}");
                 case "update":
-                    var msi = Installers().OrderByDescending(p => Version.TryParse(VersionOf(p), out var v) ? v : new Version()).FirstOrDefault();
+                    var msi = Installers().FirstOrDefault();
                     if (msi == null) return (200, Ok + "}");
                     var md5 = string.Concat(MD5.Create().ComputeHash(File.ReadAllBytes(msi)).Select(b => b.ToString("x2")));
                     return (200, Ok + ",\"update\":{\"Version\":" + Q(VersionOf(msi)) + ",\"BeforeVersion\":" + Q(F("version"))
@@ -107,7 +107,7 @@ namespace Jet.Stubs
         }
 
         IEnumerable<string> Installers() =>
-            Directory.Exists(updateFolder) ? Directory.GetFiles(updateFolder, "*.msi").OrderBy(p => p) : new string[0];
+            Directory.Exists(updateFolder) ? Directory.GetFiles(updateFolder, "*.msi").OrderByDescending(p => Version.TryParse(VersionOf(p), out var v) ? v : new Version()) : new string[0];
 
         static string VersionOf(string msi) => Path.GetFileNameWithoutExtension(msi).Split('-').Last().Replace('_', '.');
 
