@@ -225,6 +225,12 @@ namespace Jet
             {
                 JUtil.debug(e);
             }
+            catch (System.Runtime.Serialization.SerializationException se) when (!crypted)
+            {
+                // 平文としても読めないデータは読み直しても変わらないため、空のデータから始める
+                JUtil.debug(se);
+                return new StoreData();
+            }
             catch (Exception e)
             {
                 JUtil.debug(e);

@@ -448,7 +448,7 @@ namespace Jet
         /// <returns></returns>
         public static string GetSystemBit()
         {
-            return Environment.Is64BitProcess ? "64" : "32";
+            return Environment.Is64BitOperatingSystem ? "64" : "32";
         }
 
         /// <summary>
@@ -620,8 +620,9 @@ namespace Jet
             string userName = null;
             try
             {
-                System.Management.ManagementObjectSearcher mo = new ManagementObjectSearcher(@"root\CIMV2", "SELECT UserName FROM Win32_ComputerSystem");
-                foreach (ManagementBaseObject o in mo.Get())
+                using (System.Management.ManagementObjectSearcher mo = new ManagementObjectSearcher(@"root\CIMV2", "SELECT UserName FROM Win32_ComputerSystem"))
+                using (ManagementObjectCollection results = mo.Get())
+                foreach (ManagementBaseObject o in results)
                 {
                     userName = ((ManagementObject)o)["UserName"].ToString();
                     userName = userName.Substring(userName.LastIndexOf('\\') + 1);

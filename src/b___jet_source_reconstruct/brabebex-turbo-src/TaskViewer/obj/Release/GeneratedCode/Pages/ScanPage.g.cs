@@ -139,6 +139,7 @@ namespace Jet.Pages {
                 this.btnPause.Content = "一時停止";
                 this.isPausing = false;
                 if (this.mainTask != null) this.mainTask.SetPause(this.isPausing);
+                this.ProgressBar1.IsEnabled = true;
                 this.btnPause.IsEnabled = true;
                 return;
             }
@@ -181,6 +182,7 @@ namespace Jet.Pages {
             this.isCanceling = false;
             this.isFailed = false;
             this.ProgressBar1.IsIndeterminate = false;
+            this.ProgressBar1.IsEnabled = true;
             this.ProgressBar1.Value = 0;
             this.tasksProcess = new System.Collections.Generic.Dictionary<Jet.JTasks.JTask, int>();
             MainWindow.instance.isScaning = false;
