@@ -57,7 +57,7 @@ namespace Jet.Pages
 
             for (int i = 0; i < (int)JConst.SCAN_REPORT_LIMIT; i++)
             {
-                var rm = (P2)this.FindName("reportMessage" + i.ToString());
+                var rm = (JTitledParagraph)this.FindName("reportMessage" + i.ToString());
                 if (rm != null)
                 {
                     if (reports.Count -1 < i)

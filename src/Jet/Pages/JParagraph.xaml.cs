@@ -1,8 +1,8 @@
 namespace Jet.Pages {
 	using System.Windows.Controls;
 
-	public partial class P : UserControl {
-		public P() {
+	public partial class JParagraph : UserControl {
+		public JParagraph() {
 			InitializeComponent();
 		}
 

@@ -5,8 +5,8 @@ namespace Jet.Pages {
 	using System.Windows.Controls;
 	using System.Windows.Documents;
 
-	public partial class H : UserControl {
-		public H() {
+	public partial class JSubject : UserControl {
+		public JSubject() {
 			InitializeComponent();
 		}
 
@@ -49,18 +49,18 @@ namespace Jet.Pages {
 
 		public void addLine(string s) {
 			StackPanel contents = (StackPanel)this.FindName("contents");
-			P p = new P();
+			JParagraph p = new JParagraph();
 			p.text = s;
 			contents.Children.Add(p);
 		}
 		public void addLine(string title, string text) {
 			StackPanel contents = (StackPanel)this.FindName("contents");
 			if (title == null) {
-				P3 p = new P3();
+				JIndentedParagraph p = new JIndentedParagraph();
 				p.text = text;
 				contents.Children.Add(p);
 			} else {
-				P2 p = new P2();
+				JTitledParagraph p = new JTitledParagraph();
 				p.title = title;
 				p.text = text;
 				contents.Children.Add(p);
@@ -68,7 +68,7 @@ namespace Jet.Pages {
 		}
 		public void addLine(string title, string text, string separator) {
 			StackPanel contents = (StackPanel)this.FindName("contents");
-			P2 p = new P2();
+			JTitledParagraph p = new JTitledParagraph();
 			p.title = title;
 			p.text = text;
 			p.separator = separator;

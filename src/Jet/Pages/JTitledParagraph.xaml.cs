@@ -1,8 +1,8 @@
 namespace Jet.Pages {
 	using System.Windows.Controls;
 
-	public partial class P2 : UserControl {
-		public P2() {
+	public partial class JTitledParagraph : UserControl {
+		public JTitledParagraph() {
 			InitializeComponent();
 		}
 
