@@ -72,7 +72,6 @@ namespace Jet
         }
         public void changePage(Pages page, Button btn)
         {
-            new BrushConverter();
             foreach (var b in this.TabButtons)
             {
                 b.IsEnabled = true;
@@ -92,7 +91,7 @@ namespace Jet
             {
                 ((Jet.Pages.JPageListener)this.currentPage).OnPause();
             }
-            this.currentPage = (Page)this.PageList[(int)page];
+            this.currentPage = this.PageList[(int)page];
             ((Jet.Pages.JPageListener)this.currentPage).OnResume();
             mainMessage.Text = JUtil.GetMainMessage();
             this.Navi.Navigate(this.currentPage);
@@ -177,8 +176,8 @@ namespace Jet
             switch (Jet.Model.ActivationModel.CheckStatus())
             {
                 case Jet.Model.ActivationModel.Status.RequireAgent: this.changePage(MainWindow.Pages.Start); break;
-                case Jet.Model.ActivationModel.Status.RequireLicense: this.changePage(MainWindow.Pages.ReActivate); ; break;
-                case Jet.Model.ActivationModel.Status.RequireLogin: this.changePage(MainWindow.Pages.Login); ; break;
+                case Jet.Model.ActivationModel.Status.RequireLicense: this.changePage(MainWindow.Pages.ReActivate); break;
+                case Jet.Model.ActivationModel.Status.RequireLogin: this.changePage(MainWindow.Pages.Login); break;
                 default:
                     Title = JConst.Env.App.NameJa;
                     MainPanel.Background = JConst.Env.App.Background;

@@ -582,7 +582,6 @@ namespace Jet
                 return day.ToString() + "日間スキャンを実行しておりません！";
             }
 
-            int cnt = model.ScanReports.Count;
             if (model.ScanReports.Count == 0){
                 return "スキャンを実行しておりません！";
             }

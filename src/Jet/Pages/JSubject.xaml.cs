@@ -48,13 +48,11 @@ namespace Jet.Pages {
 		}
 
 		public void addLine(string s) {
-			StackPanel contents = (StackPanel)this.FindName("contents");
 			JParagraph p = new JParagraph();
 			p.text = s;
 			contents.Children.Add(p);
 		}
 		public void addLine(string title, string text) {
-			StackPanel contents = (StackPanel)this.FindName("contents");
 			if (title == null) {
 				JIndentedParagraph p = new JIndentedParagraph();
 				p.text = text;
@@ -67,7 +65,6 @@ namespace Jet.Pages {
 			}
 		}
 		public void addLine(string title, string text, string separator) {
-			StackPanel contents = (StackPanel)this.FindName("contents");
 			JTitledParagraph p = new JTitledParagraph();
 			p.title = title;
 			p.text = text;

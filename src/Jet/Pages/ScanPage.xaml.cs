@@ -491,7 +491,6 @@ namespace Jet.Pages {
         /// <param name="clear"></param>
         public void addLog(string message, bool clear = false)
         {
-            string now = message;
             if (clear)
             {
                 textBox.Clear();
@@ -500,7 +499,7 @@ namespace Jet.Pages {
             {
                 textBox.AppendText(System.Environment.NewLine);
             }
-            textBox.AppendText(now);
+            textBox.AppendText(message);
             this.textBox.ScrollToEnd();
         }
 

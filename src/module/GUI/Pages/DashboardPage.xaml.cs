@@ -55,7 +55,7 @@ namespace Jet.Pages
                 this.reportMessageNoScaned.Visibility = Visibility.Collapsed;
             }
 
-            for (int i = 0; i < (int)JConst.SCAN_REPORT_LIMIT; i++)
+            for (int i = 0; i < JConst.SCAN_REPORT_LIMIT; i++)
             {
                 var rm = (JTitledParagraph)this.FindName("reportMessage" + i.ToString());
                 if (rm != null)
@@ -69,7 +69,7 @@ namespace Jet.Pages
                     {
                         rm.Visibility = Visibility.Visible;
                         rm.text = reports[i].scanMessage;
-                        rm.title = reports[i].scanDate.Substring(0, 16); ;
+                        rm.title = reports[i].scanDate.Substring(0, 16);
                     }
                 }
             }
