@@ -39,7 +39,7 @@ namespace Jet.Tests
             }
 
             var reports = TestEnv.Reload().ScanReports;
-            // ループは route + 1 件を残す
+            // ループは lastIndex + 1 件を残す
             Assert.Equal(4, reports.Count);
             Assert.Equal("2026-12-06 10:00:00", reports[0].scanDate);
             Assert.Equal("2026-12-03 10:00:00", reports[3].scanDate);

@@ -158,13 +158,13 @@ namespace Jet
                 save();
             }
         }
-        public void InsertScanReport(SDScanReport report, int route = 0)
+        public void InsertScanReport(SDScanReport report, int lastIndex = 0)
         {
-            if (route > 0)
+            if (lastIndex > 0)
             {
                 var source = ScanReports;
                 source.Insert(0, report);
-                for (int i = source.Count - 1; i > route; i--) {
+                for (int i = source.Count - 1; i > lastIndex; i--) {
                     source.RemoveAt(i);
                 }
             } else

@@ -77,7 +77,7 @@ namespace Jet.Pages {
         #region SYNC 
         private System.Threading.CancellationTokenSource cancelTokenSource;
         private enum TaskFinishStatus { Canceled, Failed, Finished };
-        private object Look = new object();
+        private object Lock = new object();
         public System.Threading.Tasks.TaskScheduler uiSyncContext = System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext();
         /// <summary>
         /// マルチ・スレッドにおける処理の完了率を格納します。
@@ -268,12 +268,12 @@ namespace Jet.Pages {
                 int[] score = JUtil.toScore(before, after);
                 StoreDataManager dataManager = StoreDataManager.Instance();
 
-                var lleFile = new StoreDataEntityies.SDScanReport();
-                lleFile.scanDate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                lleFile.scanMessage = "スキャン処理を実施しました。";
-                lleFile.beforeScore = score[0];
-                lleFile.afterScore = score[1];
-                dataManager.InsertScanReport(lleFile, 3);
+                var report = new StoreDataEntityies.SDScanReport();
+                report.scanDate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                report.scanMessage = "スキャン処理を実施しました。";
+                report.beforeScore = score[0];
+                report.afterScore = score[1];
+                dataManager.InsertScanReport(report, 3);
                 dataManager.NextScanYMD = Jet.JUtil.GetNextScanDate();
                 
                 System.Threading.Thread.Sleep(3000);
@@ -363,7 +363,7 @@ namespace Jet.Pages {
         /// </summary>
         private void RefreshProgressBar()
         {
-            lock (this.Look)
+            lock (this.Lock)
             {
                 int status = 0;
                 foreach (int val in this.tasksProcess.Values)
@@ -380,7 +380,7 @@ namespace Jet.Pages {
         /// <param name="task">開始されたタスク</param>
         public void onStarted(Jet.JTasks.JTask task, Jet.JTasks.JTask.FinishedStatus status, string message = null)
         {
-            lock (Look)
+            lock (Lock)
             {
                 this.tasksProcess.Add(task, 0);
                 System.Threading.Tasks.Task t = new System.Threading.Tasks.Task(delegate
@@ -399,7 +399,7 @@ namespace Jet.Pages {
         // [実行中] 状態
         public void onProcessing(Jet.JTasks.JTask task, Jet.JTasks.JTask.FinishedStatus status, string message = null)
         {
-            lock (Look)
+            lock (Lock)
             {
                 this.tasksProcess[task] = task.Completed();
 
@@ -418,7 +418,7 @@ namespace Jet.Pages {
         /// <param name="task">終了したタスク</param>
         public void onFinished(Jet.JTasks.JTask task, Jet.JTasks.JTask.FinishedStatus status, string message = null)
         {
-            lock (Look)
+            lock (Lock)
             {
                 this.tasksProcess[task] = task.Completed();
 
@@ -438,7 +438,7 @@ namespace Jet.Pages {
         /// <param name="task">一時停止しようとしているタスク</param>
         public void onPausing(Jet.JTasks.JTask task)
         {
-            lock (Look)
+            lock (Lock)
             {
                 this.cancelTokenSource.Token.ThrowIfCancellationRequested(); // キャンセル処理 (cancel処理で認識されます)
             }
@@ -449,7 +449,7 @@ namespace Jet.Pages {
         /// <param name="task">一時停止したタスク</param>
         public void onPause(Jet.JTasks.JTask task)
         {
-            lock (Look)
+            lock (Lock)
             {
                 System.Threading.Tasks.Task t = new System.Threading.Tasks.Task(delegate
                 {
@@ -470,7 +470,7 @@ namespace Jet.Pages {
         /// <param name="task">一時停止から解除したタスク</param>
         public void onResume(Jet.JTasks.JTask task)
         {
-            lock (Look)
+            lock (Lock)
             {
                 System.Threading.Tasks.Task t = new System.Threading.Tasks.Task(delegate
                 {
